@@ -262,7 +262,7 @@ public partial class Form1 : Form
         g.SmoothingMode = SmoothingMode.AntiAlias;
         // The glows are centred partly off the client area so that only their fading edges show. A
         // surround colour with zero alpha makes each glow fade to transparent at its rim.
-        DrawGlow(g, new Rectangle(rect.Width - 280, -170, 440, 440), Color.FromArgb(46, 69, 237, 242));
+        DrawGlow(g, new Rectangle(rect.Width - 280, -170, 440, 440), Color.FromArgb(46, UiTheme.Signal));
         DrawGlow(g, new Rectangle(-200, rect.Height - 240, 460, 460), Color.FromArgb(40, 73, 41, 154));
     }
 
