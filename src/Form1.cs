@@ -52,13 +52,9 @@ public partial class Form1 : Form
             Width = 250,
             Height = 94,
             SizeMode = PictureBoxSizeMode.Zoom,
-            BackColor = Color.Transparent
+            BackColor = Color.Transparent,
+            Image = LoadAssetImage("logo-white.png")
         };
-        var titleImage = LoadAssetImage("logo-white.png");
-        if (titleImage is not null)
-        {
-            titleLogo.Image = titleImage;
-        }
 
         var logo = new PictureBox
         {
@@ -67,13 +63,9 @@ public partial class Form1 : Form
             Width = 155,
             Height = 155,
             SizeMode = PictureBoxSizeMode.Zoom,
-            BackColor = Color.Transparent
+            BackColor = Color.Transparent,
+            Image = LoadAssetImage("logo-hd.png", 0.35f)
         };
-        var logoImage = LoadAssetImage("logo-hd.png", 0.35f);
-        if (logoImage is not null)
-        {
-            logo.Image = logoImage;
-        }
         var lblTitle = new Label
         {
             Text = "Remote Support Setup",
@@ -207,7 +199,7 @@ public partial class Form1 : Form
         // Also searches up to six ancestor folders of the base directory for an Assets folder, so
         // a build output folder can still find assets that sit beside the project. The loop stops
         // early at the drive root, where Parent is null.
-        for (var i = 0; i < 6 && dir is not null; i++, dir = dir.Parent!)
+        for (var i = 0; i < 6 && dir is not null; i++, dir = dir.Parent)
         {
             candidates.Add(Path.Combine(dir.FullName, "Assets", fileName));
         }
