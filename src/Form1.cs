@@ -1,6 +1,5 @@
 using System.Drawing;
 using System.Drawing.Drawing2D;
-using System.Drawing.Text;
 using System.IO;
 using System.Drawing.Imaging;
 using System.Linq;
@@ -36,7 +35,7 @@ public partial class Form1 : Form
         // OnPaintBackground.
         DoubleBuffered = true;
         Text = "VelraLor Remote Agent Installer";
-            StartPosition = FormStartPosition.CenterScreen;
+        StartPosition = FormStartPosition.CenterScreen;
         ClientSize = new Size(744, 705);
         Icon = Icon.ExtractAssociatedIcon(Application.ExecutablePath);
         FormBorderStyle = FormBorderStyle.FixedSingle;
