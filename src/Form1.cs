@@ -254,7 +254,7 @@ public partial class Form1 : Form
         // The glows are centred partly off the client area so that only their fading edges show. A
         // surround colour with zero alpha makes each glow fade to transparent at its rim.
         DrawGlow(g, new Rectangle(rect.Width - 280, -170, 440, 440), Color.FromArgb(46, UiTheme.Signal));
-        DrawGlow(g, new Rectangle(-200, rect.Height - 240, 460, 460), Color.FromArgb(40, 73, 41, 154));
+        DrawGlow(g, new Rectangle(-200, rect.Height - 240, 460, 460), Color.FromArgb(40, UiTheme.Violet));
     }
 
     private static void DrawGlow(Graphics g, Rectangle area, Color center)

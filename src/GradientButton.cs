@@ -8,9 +8,6 @@ namespace VelraLor.RemoteSupportInstaller;
 /// </summary>
 internal sealed class GradientButton : Button
 {
-    // The violet of the bottom-left glow painted by Form1.
-    private static readonly Color Violet = Color.FromArgb(73, 41, 154);
-
     public GradientButton()
     {
         FlatStyle = FlatStyle.Flat;
@@ -26,7 +23,7 @@ internal sealed class GradientButton : Button
         // The form disables the button for the whole install, so a disabled button drops its glow
         // colours and its text dims, to read plainly as unavailable.
         var (from, to, text) = Enabled
-            ? (Violet, Color.FromArgb(0, 150, 170), UiTheme.Paper)
+            ? (UiTheme.Violet, Color.FromArgb(0, 150, 170), UiTheme.Paper)
             : (UiTheme.Line, UiTheme.Field, UiTheme.Fog);
         using (var brush = new LinearGradientBrush(rect, from, to, 0f))
         {

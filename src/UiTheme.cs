@@ -14,6 +14,8 @@ internal static class UiTheme
     public static readonly Color Fog = Color.FromArgb(112, 122, 146);
     // The cyan of the top-right glow.
     public static readonly Color Signal = Color.FromArgb(69, 237, 242);
+    // The violet of the bottom-left glow.
+    public static readonly Color Violet = Color.FromArgb(73, 41, 154);
     public static readonly Color Field = Color.FromArgb(15, 19, 37);
     public static readonly Color Line = Color.FromArgb(50, 58, 88);
 
